@@ -1,0 +1,2 @@
+// Stand-in for the namespace Components, which Tile.cs imports; nothing from it is called.
+namespace Components { }
