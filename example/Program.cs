@@ -13,7 +13,7 @@ public static class Program
 	static void Main()
 	{
 		Scene scene = Scene.Build();
-		EngineHost.RunUntilIdle();
+		Settle(scene);
 		Print(scene);
 		string line;
 		while (!EngineHost.QuitCalled && (line = Console.ReadLine()) != null)
@@ -25,8 +25,7 @@ public static class Program
 				Console.WriteLine(Commands);
 				continue;
 			}
-			EngineHost.Step();
-			EngineHost.RunUntilIdle();
+			Settle(scene);
 			Print(scene);
 		}
 		if (EngineHost.QuitCalled) Console.WriteLine("The game quit.");
@@ -58,6 +57,29 @@ public static class Program
 				return true;
 			default: return false;
 		}
+	}
+
+	/// <summary>Runs a frame, then frames until no coroutine is pending, telling of beams and turns as they come.</summary>
+	public static void Settle(Scene scene)
+	{
+		var drawn = new HashSet<Beam>();
+		string turn = scene.game.playerTurnLabel.text;
+		void Watch()
+		{
+			foreach (GameObject go in EngineHost.Objects)
+			{
+				Beam beam = go.GetComponent<Beam>();
+				if (beam && go.activeInHierarchy && drawn.Add(beam))
+				{
+					LineRenderer line = go.GetComponent<LineRenderer>();
+					Console.WriteLine("beam from " + line.positions[0] + " to " + line.positions[1] + ", width " + line.startWidth);
+				}
+			}
+			if (turn != scene.game.playerTurnLabel.text) Console.WriteLine("now " + (turn = scene.game.playerTurnLabel.text));
+		}
+		EngineHost.Step();
+		Watch();
+		EngineHost.RunUntilIdle(Watch);
 	}
 
 	/// <summary>A button that is not shown can't be clicked.</summary>

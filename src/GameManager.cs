@@ -518,8 +518,8 @@ public class GameManager : MonoBehaviour
                                     // Ship slides to the next tile
                                     grid[nextX, nextY].shortestPath.Clear();
                                     grid[nextX, nextY].shortestPath.Add(grid[nextX, nextY].transform.position);
-                                    // Silent move; it also sets disableInput and can end the turn
-                                    // when it finishes.
+                                    // Silent move; the end of the volley (highlight, input, win
+                                    // check and turn) stays with FireShip.
                                     StartCoroutine(MoveShip(grid[x, y].ship, grid[nextX, nextY], true));
                                     break;
                                 }
@@ -732,7 +732,10 @@ public class GameManager : MonoBehaviour
 
         yield return new WaitForSeconds(moveOverlapEndSfxAmount);
 
-        // Uses the selected ship, not the moved one; after a push these can differ.
+        // A push's silent move leaves the highlight, input and turn to FireShip.
+        if (silent)
+            yield break;
+
         HighlightPossibleMoves(selected.x, selected.y);
         disableInput = false;
 

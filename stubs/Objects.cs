@@ -297,12 +297,14 @@ namespace UnityEngine
 			behaviours.RemoveAll(b => b.destroyed);
 		}
 
-		/// <summary>Runs frames until no coroutine is pending, at most cap of them; returns how many ran.</summary>
-		public static int RunUntilIdle(int cap = 5000)
+		/// <summary>Runs frames until no coroutine is pending, at most cap of them, calling afterFrame after each.</summary>
+		public static void RunUntilIdle(System.Action afterFrame = null, int cap = 5000)
 		{
-			int n = 0;
-			for (; coroutines.Count > 0 && n < cap; n++) Step();
-			return n;
+			for (int n = 0; coroutines.Count > 0 && n < cap; n++)
+			{
+				Step();
+				afterFrame?.Invoke();
+			}
 		}
 
 		/// <summary>Queues a click on the GUILayout button of that text, for the next frame.</summary>
