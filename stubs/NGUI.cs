@@ -20,17 +20,7 @@ public abstract class UITweener : MonoBehaviour
 {
 	public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 	public float duration = 1f;
-	float elapsed;
-
-	/// <summary>Reuses the object's tween of this kind or adds one, and starts it.</summary>
-	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
-	{
-		T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
-		tween.duration = duration;
-		tween.elapsed = 0;
-		tween.enabled = true;
-		return tween;
-	}
+	protected float elapsed;
 
 	void Update()
 	{
@@ -43,47 +33,41 @@ public abstract class UITweener : MonoBehaviour
 	protected abstract void Apply(float factor);
 }
 
-public class TweenPosition : UITweener
+public abstract class UITweener<T> : UITweener
 {
-	public Vector3 from, to;
+	public T from, to;
+	protected abstract T value { get; set; }
 
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+	/// <summary>Reuses the object's tween of this kind or adds one, and starts it from the current value.</summary>
+	protected static TTween Begin<TTween>(GameObject go, float duration, T to) where TTween : UITweener<T>
 	{
-		TweenPosition tween = Begin<TweenPosition>(go, duration);
-		tween.from = go.transform.localPosition;
-		tween.to = pos;
+		TTween tween = go.GetComponent<TTween>() ?? go.AddComponent<TTween>();
+		tween.duration = duration;
+		tween.elapsed = 0;
+		tween.enabled = true;
+		tween.from = tween.value;
+		tween.to = to;
 		return tween;
 	}
-
-	protected override void Apply(float factor) => transform.localPosition = from + (to - from) * factor;
 }
 
-public class TweenRotation : UITweener
+public class TweenPosition : UITweener<Vector3>
 {
-	public Quaternion from, to;
-
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		TweenRotation tween = Begin<TweenRotation>(go, duration);
-		tween.from = go.transform.localRotation;
-		tween.to = rot;
-		return tween;
-	}
-
-	protected override void Apply(float factor) => transform.localRotation = Quaternion.Slerp(from, to, factor);
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) => Begin<TweenPosition>(go, duration, pos);
+	protected override Vector3 value { get => transform.localPosition; set => transform.localPosition = value; }
+	protected override void Apply(float factor) => value = from + (to - from) * factor;
 }
 
-public class TweenScale : UITweener
+public class TweenRotation : UITweener<Quaternion>
 {
-	public Vector3 from, to;
+	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot) => Begin<TweenRotation>(go, duration, rot);
+	protected override Quaternion value { get => transform.localRotation; set => transform.localRotation = value; }
+	protected override void Apply(float factor) => value = Quaternion.Slerp(from, to, factor);
+}
 
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale tween = Begin<TweenScale>(go, duration);
-		tween.from = go.transform.localScale;
-		tween.to = scale;
-		return tween;
-	}
-
-	protected override void Apply(float factor) => transform.localScale = from + (to - from) * factor;
+public class TweenScale : UITweener<Vector3>
+{
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale) => Begin<TweenScale>(go, duration, scale);
+	protected override Vector3 value { get => transform.localScale; set => transform.localScale = value; }
+	protected override void Apply(float factor) => value = from + (to - from) * factor;
 }
