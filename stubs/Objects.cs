@@ -228,15 +228,13 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -266,7 +264,6 @@ namespace UnityEngine
 		public static bool QuitCalled { get; internal set; }
 		/// <summary>Every live game object, in creation order.</summary>
 		public static IReadOnlyList<GameObject> Objects => objects;
-		public static int PendingCoroutines => coroutines.Count;
 
 		/// <summary>Forgets the whole world, for a new scene.</summary>
 		public static void Reset()

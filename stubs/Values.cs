@@ -73,7 +73,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float Deg2Rad = System.MathF.PI / 180f, Rad2Deg = 180f / System.MathF.PI;
+		public const float Deg2Rad = System.MathF.PI / 180f;
 		/// <summary>Halves round to even, as in Unity.</summary>
 		public static int RoundToInt(float f) => (int)System.Math.Round(f);
 	}

@@ -220,7 +220,7 @@ public class Jobs
 		Assert.Equal(sea.x + 0.1f, s.sea.sharedMaterial.mainTextureOffset.x, 3);
 		Assert.Equal(sea.y + 0.05f, s.sea.sharedMaterial.mainTextureOffset.y, 3);
 		Vector3 now = s.planet.rotation * Forward;
-		Assert.Equal(20, (MathF.Atan2(now.x, now.z) - MathF.Atan2(facing.x, facing.z)) * Mathf.Rad2Deg, 1);
+		Assert.Equal(20, (MathF.Atan2(now.x, now.z) - MathF.Atan2(facing.x, facing.z)) * 180 / MathF.PI, 1);
 		s.Do("end", "click 1 4");
 		s.Begin("fire", 30);
 		Renderer beam = Play.Live<Beam>()[0].renderer;
