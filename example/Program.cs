@@ -98,9 +98,8 @@ public static class Program
 			for (int x = 0; x < 6; x++)
 			{
 				Ship ship = scene.ShipAt(x, y);
-				Color c = scene.TileAt(x, y).higlightPlane.material.GetColor("_Color");
 				string cell = ship ? (ship.owner.name[0] + (ship.orientation == Ship.Orientation.Vert ? "|" : "-") + ship.life + (ship == scene.game.selected ? "*" : ""))
-					: c.r == 0 && c.g == 0 && c.b == 0 && c.a == 0 ? "." : "+";
+					: Scene.Tinted(scene.TileAt(x, y)) ? "+" : ".";
 				row.Append(cell.PadLeft(3).PadRight(5));
 			}
 			Console.WriteLine(row);

@@ -217,6 +217,13 @@ public class Scene
 	/// <summary>The live tile at x, y.</summary>
 	public Tile TileAt(int x, int y) => Find<Tile>(x, y, t => t.x, t => t.y);
 
+	/// <summary>Whether the tile's highlight plane shows a colour.</summary>
+	public static bool Tinted(Tile t)
+	{
+		Color c = t.higlightPlane.material.GetColor("_Color");
+		return c.r != 0 || c.g != 0 || c.b != 0 || c.a != 0;
+	}
+
 	/// <summary>The live ship at x, y, or null.</summary>
 	public Ship ShipAt(int x, int y) => Find<Ship>(x, y, s => s.x, s => s.y);
 

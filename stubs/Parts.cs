@@ -175,8 +175,10 @@ namespace UnityEngine
 	public static class LayerMask
 	{
 		/// <summary>Unity's built-in layers and this game's "Ship"; -1 for an unknown name.</summary>
-		public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName) is int i && i >= 0 && layerName != "" ? i : -1;
-		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Ship" };
+		public static int NameToLayer(string layerName) => layerName switch
+		{
+			"Default" => 0, "TransparentFX" => 1, "Ignore Raycast" => 2, "Water" => 4, "UI" => 5, "Ship" => 8, _ => -1
+		};
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -52,7 +52,7 @@ static class Play
 
 	public static Color Tint(this Scene s, int x, int y) => s.TileAt(x, y).higlightPlane.material.GetColor("_Color");
 	public static (int, int)[] LitTiles() =>
-		Live<Tile>().Where(t => t.higlightPlane.material.GetColor("_Color").a > 0).Select(t => (t.x, t.y)).OrderBy(p => p).ToArray();
+		Live<Tile>().Where(Scene.Tinted).Select(t => (t.x, t.y)).OrderBy(p => p).ToArray();
 	public static string Turn(this Scene s) => s.game.playerTurnLabel.text;
 	public static int Filled(this Scene s) => s.actions.apFilled.Count(p => p.enabled);
 	public static int Slots(this Scene s) => s.actions.apBackground.Count(p => p.enabled);
