@@ -177,6 +177,8 @@ public class GameManager : MonoBehaviour
         // Tile highlight state is cleared on restart so no reachable-tile marks from the previous
         // game linger.
         ClearHighlighting();
+        // The selected ship is destroyed below, so its controls and close-up camera go with it.
+        Deselect();
 
         // Reset players
         player1.ClearShips();

@@ -149,8 +149,10 @@ public class Jobs
 	public void RestartTogglesTheInstructionsAndStartsANewGame()
 	{
 		Scene s = Play.New();
-		s.Do("end", "click 1 4", "click 1 3", "end");
+		s.Do("end", "click 1 4", "click 1 3", "end", "click 2 4");
 		s.Do("restart");
+		Assert.Null(s.game.selected);
+		Assert.False(s.shipControls.activeInHierarchy);
 		Assert.False(s.instructions.activeInHierarchy);
 		Assert.Null(s.ShipAt(1, 3));
 		Assert.Equal("Red", s.ShipAt(1, 4).owner.name);
