@@ -105,8 +105,7 @@ public static class Program
 			Console.WriteLine(row);
 		}
 		Console.WriteLine("    0    1    2    3    4    5");
-		Console.WriteLine(scene.game.playerTurnLabel.text + ", actions: " + scene.actions.apFilled.Count(p => p.enabled)
-			+ " of " + scene.actions.apBackground.Count(p => p.enabled) + " pips");
+		Console.WriteLine(scene.game.playerTurnLabel.text + ", actions: " + scene.Filled() + " of " + scene.Slots() + " pips");
 		var shown = new List<string>();
 		WinnerManager w = scene.winner;
 		Add(shown, "ship controls", scene.shipControls.activeInHierarchy);

@@ -1,6 +1,7 @@
 // Builds in code what the game's Unity scene and its prefabs hold, with plain values: the host's
 // part, since engine scenes are not written as files.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class Scene
@@ -223,6 +224,10 @@ public class Scene
 		Color c = t.higlightPlane.material.GetColor("_Color");
 		return c.r != 0 || c.g != 0 || c.b != 0 || c.a != 0;
 	}
+
+	/// <summary>The action pips lit, and the pip slots shown.</summary>
+	public int Filled() => actions.apFilled.Count(p => p.enabled);
+	public int Slots() => actions.apBackground.Count(p => p.enabled);
 
 	/// <summary>The live ship at x, y, or null.</summary>
 	public Ship ShipAt(int x, int y) => Find<Ship>(x, y, s => s.x, s => s.y);

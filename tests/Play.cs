@@ -54,8 +54,6 @@ static class Play
 	public static (int, int)[] LitTiles() =>
 		Live<Tile>().Where(Scene.Tinted).Select(t => (t.x, t.y)).OrderBy(p => p).ToArray();
 	public static string Turn(this Scene s) => s.game.playerTurnLabel.text;
-	public static int Filled(this Scene s) => s.actions.apFilled.Count(p => p.enabled);
-	public static int Slots(this Scene s) => s.actions.apBackground.Count(p => p.enabled);
 	public static T[] Live<T>() where T : Component =>
 		EngineHost.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).Where(c => c).ToArray();
 }
