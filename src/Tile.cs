@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Components;
 using System.Collections.Generic;
 
 public class Tile : MonoBehaviour {
