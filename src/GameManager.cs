@@ -11,7 +11,7 @@ public class GameManager : MonoBehaviour
     // Core game constants
     private const int GRID_SIZE = 6;
     /// <summary>
-    /// Not read anywhere in this class.
+    /// An unblocked beam is drawn this many tiles past the first tile off the board.
     /// </summary>
     private const int INF = 3;
 
@@ -444,7 +444,7 @@ public class GameManager : MonoBehaviour
                     CreateBeam(runStartX, runStartY, x, y, currentBeamWidth, currentBeamWidth);
 
                     GameObject particles = Instantiate(theShortParticleSystemPrefab,
-                        new Vector3(x - dx / 2f, 0.5f, y - dy / 2f),
+                        new Vector3(x - dx / 2f, Beam.HEIGHT, y - dy / 2f),
                         Quaternion.identity) as GameObject;
                     particles.renderer.material = currentPlayer.particleMat;
 
@@ -484,7 +484,7 @@ public class GameManager : MonoBehaviour
                     CreateBeam(runStartX, runStartY, x, y, currentBeamWidth, currentBeamWidth);
 
                     GameObject particles = Instantiate(theLongParticleSystemPrefab,
-                        new Vector3(x, 0.5f, y),
+                        new Vector3(x, Beam.HEIGHT, y),
                         Quaternion.identity) as GameObject;
                     particles.renderer.material = currentPlayer.particleMat;
 
@@ -553,7 +553,7 @@ public class GameManager : MonoBehaviour
                                 Damage(grid[x, y].ship, 1);
 
                                 Instantiate(theShortParticleSystemPrefab,
-                                    new Vector3(x + dx / 2f, 0.5f, y + dy / 2f),
+                                    new Vector3(x + dx / 2f, Beam.HEIGHT, y + dy / 2f),
                                     Quaternion.identity);
                                 break;
                             }
@@ -579,7 +579,7 @@ public class GameManager : MonoBehaviour
                     if (!selected.IsDisabled)
                     {
                         GameObject particles = Instantiate(theLongParticleSystemPrefab,
-                            new Vector3(x, 0.5f, y),
+                            new Vector3(x, Beam.HEIGHT, y),
                             Quaternion.identity) as GameObject;
                         particles.renderer.material = currentPlayer.particleMat;
 
@@ -604,7 +604,7 @@ public class GameManager : MonoBehaviour
 
         // If beam didn't hit anything, extend it to max distance
         if (!ended)
-            CreateBeam(runStartX, runStartY, x + dx * 3, y + dy * 3, currentBeamWidth, currentBeamWidth);
+            CreateBeam(runStartX, runStartY, x + dx * INF, y + dy * INF, currentBeamWidth, currentBeamWidth);
         
         yield return null;
         // Decremented one frame after the last beam so FireShip sees both beams finished together.
