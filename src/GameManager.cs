@@ -161,8 +161,7 @@ public class GameManager : MonoBehaviour
                 GameObject tileObj = Instantiate(tilePrefab,
                     transform.position + new Vector3(x, 0, y),
                     Quaternion.identity) as GameObject;
-                Tile tile = tileObj.GetComponent<Tile>();
-                grid[x, y] = tile;
+                grid[x, y] = tileObj.GetComponent<Tile>();
             }
         }
 
