@@ -51,9 +51,9 @@ public class Player {
 	public void ReplenishActions()
 	{
 		actions = ActionsPerTurn;
-		foreach (Ship h in ships)
+		foreach (Ship s in ships)
 		{
-			if (h.IsDisabled)
+			if (s.IsDisabled)
 				actions++;
 		}
 	}
